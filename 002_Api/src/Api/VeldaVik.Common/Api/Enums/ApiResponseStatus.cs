@@ -1,0 +1,10 @@
+namespace VeldaVik.Common.Api.Enums
+{
+    public enum ApiResponseStatus
+    {
+        Success,
+        ApiError,
+        ParseError,
+        NetworkError
+    }
+}

@@ -1,0 +1,12 @@
+namespace VeldaVik.Common.Services.Interfaces
+{
+    public interface IDeviceService
+    {
+        string Manufracturer { get; }
+        string Name { get; }
+        string DeviceLocaleIdentifier { get; }
+        string FirmwareVersion { get; }
+        string HardwareVersion { get; }
+        string AppVersion { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VeldaVik.Common.Services.Interfaces
+{
+	public interface ISettingsService
+	{
+		bool IsBackgroundAudioActive { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace VeldaVik.Common.Utils
+{
+	public interface IRestorable<T>
+	{
+		T GetState();
+	}
+}

@@ -1,0 +1,12 @@
+using VeldaVik.Common.Utils;
+using Microsoft.Practices.ServiceLocation;
+
+namespace VeldaVik.ViewModels
+{
+    public class AboutUsViewModel : SectionViewModel
+    {
+        public AboutUsViewModel(string title, IServiceLocator locator) : base(title, locator)
+        {
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight;
+using VeldaVik.Common.Enums;
+using VeldaVik.Common.Utils;
+
+namespace VeldaVik.ViewModels
+{
+    public class ChannelStateViewModel : SectionViewModel
+    {
+        private readonly IChannel _channel;
+        private ObservableCollection<ITrack> _channelHistory;
+        private ITrack _trackOnAir;
+
+        public ITrack TrackOnAir
+        {
+            get { return _trackOnAir; }
+            set
+            {
+                if (_trackOnAir != null && _trackOnAir.Equals(value)) return;
+                _trackOnAir = value;
+                UpdateHistory();
+                RaisePropertyChanged();
+            }
+        }
+
+        public ObservableCollection<ITrack> ChannelHistory
+        {
+            get { return _channelHistory; }
+            set
+            {
+                _channelHistory = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public override async Task Activated()
+        {
+            await base.Activated();
+            await UpdateTrack();
+            BroadcastService.TrackStateChanged += BroadcastServiceOnTrackStateChanged;
+            BroadcastService.SubscribeToChannelUpdates(_channel);
+        }
+
+        public override async Task Deactivated()
+        {
+            await base.Deactivated();
+            BroadcastService.TrackStateChanged -= BroadcastServiceOnTrackStateChanged;
+            BroadcastService.UnsubscribeFromChannelUpdates();
+        }
+
+        private async Task UpdateTrack()
+        {
+            if (TrackOnAir == null)
+                TrackOnAir = await BroadcastService.GetTrackOnAir(_channel);
+        }
+
+        private async void UpdateHistory()
+        {
+            ChannelHistory = await BroadcastService.GetChannelHistory(_channel);
+        }
+
+        private void BroadcastServiceOnTrackStateChanged(object sender, TrackPlayStateChangedArgs args)
+        {
+            if (_channel != args.Channel)
+                return;
+            switch (args.State)
+            {
+                case TrackPlayState.OnAir:
+                    TrackOnAir = args.Track;
+                    break;
+                case TrackPlayState.Started:
+                case TrackPlayState.Stopped:
+                    TrackOnAir = args.Track;
+                    TrackOnAir.LeftDuration = args.LeftProgress;
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
+using VeldaVik.Common.Enums;
+using VeldaVik.Common.Utils;
+using Microsoft.Practices.ServiceLocation;
+
+namespace VeldaVik.ViewModels
+{
+    public class PersonalChannelsViewModel : SectionViewModel
+    {
+        private ObservableCollection<GroupedItem<IChannel>> _groupedChannels;
+        private ICommand _groupSelectedCommand;
+        private ObservableCollection<IChannelGroup> _personalGroups;
+        private IChannelGroup _selectedGroup;
+
+        public IChannelGroup SelectedGroup
+        {
+            get { return _selectedGroup; }
+            set
+            {
+                if (_selectedGroup == value) return;
+                _selectedGroup = value;
+                UpdateChannels();
+                RaisePropertyChanged();
+            }
+        }
+
+        public ObservableCollection<IChannelGroup> PersonalGroups
+        {
+            get { return _personalGroups; }
+            set
+            {
+                _personalGroups = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public ObservableCollection<GroupedItem<IChannel>> GroupedChannels
+        {
+            get { return _groupedChannels; }
+            set
+            {
+                _groupedChannels = value;
+                RaisePropertyChanged();
+            }
+        }
+
+        public ICommand GroupSelectedCommand => _groupSelectedCommand ??
+                                                (_groupSelectedCommand = new RelayCommand<object>(GroupSelected));
+
+
+        public PersonalChannelsViewModel(string title, IServiceLocator locator)
+            : base(title, locator)
+        {
+            FavoritesService.FavoriteStateChanged += FavoritesServiceOnFavoriteStateChanged;
+            BroadcastService.ChannelStateChanged += BroadcastServiceOnChannelStateChanged;
+        }
+
+        public override async Task Activated()
+        {
+            await base.Activated();
+            if (SelectedGroup == null)
+            {
+                var groups = await RadioService.GetGroups(ChannelGroupType.Personal);
+                PersonalGroups = groups;
+                SelectedGroup = PersonalGroups.FirstOrDefault();
+            }
+        }
+
+        private async void UpdateChannels()
+        {
+            var newChannels = await RadioService.GetGroupedChannels(SelectedGroup);
+            GroupedChannels = newChannels;
+        }
+
+        private void GroupSelected(object selectedObject)
+        {
+            var selectedGroup = selectedObject as IChannelGroup;
+            if (selectedGroup == null) return;
+
+            SelectedGroup = selectedGroup;
+        }
+
+        private void FavoritesServiceOnFavoriteStateChanged(IChannel channel)
+        {
+            var foundChannel =
+                GroupedChannels?.SelectMany(q => q.Items).FirstOrDefault(q => q.Equals(channel));
+            if (foundChannel == null) return;
+
+            foundChannel.IsFavorite = channel.IsFavorite;
+        }
+
+        private void BroadcastServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
+        {
+            if (args.Channel == null)
+                return;
+
+            var foundChannel =
+                GroupedChannels?.SelectMany(q => q.Items).FirstOrDefault(q => q.Equals(args.Channel));
+            if (foundChannel == null) return;
+
+            switch (args.State)
+            {
+                case Common.Enums.ChannelPlayState.Playing:
+                case Common.Enums.ChannelPlayState.Buffering:
+                    foundChannel.IsPlaying = true;
+                    break;
+                case Common.Enums.ChannelPlayState.NotPlaying:
+                case Common.Enums.ChannelPlayState.NotAvailable:
+                    foundChannel.IsPlaying = false;
+                    break;
+            }
+        }
+    }
+}
