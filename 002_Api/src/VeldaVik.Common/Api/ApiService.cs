@@ -8,7 +8,7 @@ using VeldaVik.Common.Enums;
 using VeldaVik.Common.Extensions;
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 namespace VeldaVik.Common.Api
 {
@@ -20,9 +20,14 @@ namespace VeldaVik.Common.Api
         #region Fields
 
         /// <summary>
-        /// Базовый адрес API.
+        /// Базовый адрес API по умолчанию.
         /// </summary>
-        private const string BaseUrl = "http://radio.example";
+        private const string DefaultBaseUrl = "http://radio.example";
+
+        /// <summary>
+        /// Настройка, задающая базовый адрес API.
+        /// </summary>
+        private const string BaseUrlSetting = "VELDAVIK_API_URL";
 
         /// <summary>
         /// Модуль, содержащий методы для работы с каналами.
@@ -38,6 +43,15 @@ namespace VeldaVik.Common.Api
         /// Сервис для работы с логированием.
         /// </summary>
         private readonly ILogService _logService;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Базовый адрес API: из настройки, иначе адрес по умолчанию.
+        /// </summary>
+        private string BaseUrl { get; } = Environment.GetEnvironmentVariable(BaseUrlSetting) ?? DefaultBaseUrl;
 
         #endregion
 

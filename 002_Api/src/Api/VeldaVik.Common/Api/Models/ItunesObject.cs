@@ -1,0 +1,6 @@
+namespace VeldaVik.Common.Api.Models
+{
+    public class ItunesObject
+    {
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the phone itself: the host side of the Windows Runtime stand-in. The phone starts
+// the app's process afresh, and shows what the app puts outside itself as one printed line.
+using System;
+using Windows.ApplicationModel.Core;
+using Windows.Storage;
+
+namespace WinRT
+{
+    public static class Phone
+    {
+        /// <summary>
+        /// Starts the phone's state over, as when the phone ends the app's process.
+        /// </summary>
+        public static void Reset()
+        {
+            CoreApplication.MainView.CoreWindow.Dispatcher.Shutdown();
+            CoreApplication.MainView = new CoreApplicationView();
+            ApplicationData.Reset();
+        }
+
+        /// <summary>
+        /// Shows one line of what the phone would show outside the app.
+        /// </summary>
+        internal static void Show(string line)
+        {
+            Console.WriteLine(line);
+        }
+    }
+}

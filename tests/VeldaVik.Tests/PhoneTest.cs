@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using RadioApi;
+using VeldaVik.Common.Enums;
+using VeldaVik.Common.Utils;
+using WinRT;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace VeldaVik.Tests
+{
+    /// <summary>
+    /// Each test runs on a fresh phone with an empty local folder, and RadioApi behind the API address.
+    /// </summary>
+    public abstract class PhoneTest
+    {
+        static readonly Lazy<WebApplication> SharedApi = new Lazy<WebApplication>(() => StartApi(RadioData));
+
+        protected static string RadioData => Path.Combine(AppContext.BaseDirectory, "radio.json");
+
+        protected string AppData { get; } = Directory.CreateTempSubdirectory("veldavik-test").FullName;
+
+        protected PhoneTest()
+        {
+            Environment.SetEnvironmentVariable("PHONE_APPDATA", AppData);
+            UseApi(SharedApi.Value.Urls.First());
+            Phone.Reset();
+        }
+
+        protected static void UseApi(string url)
+        {
+            Environment.SetEnvironmentVariable("VELDAVIK_API_URL", url);
+        }
+
+        protected static WebApplication StartApi(string dataPath)
+        {
+            return RadioServer.Start("http://127.0.0.1:0", dataPath);
+        }
+
+        protected static void WaitUntil(Func<bool> condition, int seconds = 10)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out waiting");
+                Thread.Sleep(50);
+            }
+        }
+    }
+
+    sealed class TestChannel : IChannel
+    {
+        public TestChannel(string id, ChannelType type = ChannelType.Professional)
+        {
+            Id = id;
+            Type = type;
+        }
+
+        public string Id { get; }
+        public string Title => Id;
+        public string Description => null;
+        public string ImageUrl => null;
+        public ChannelType Type { get; }
+        public bool IsFavorite { get; set; }
+        public bool IsPlaying { get; set; }
+
+        public ChannelState GetState()
+        {
+            return new ChannelState(Title, Id, ImageUrl, Type, Description);
+        }
+    }
+
+    sealed class TestGroup : IChannelGroup
+    {
+        public TestGroup(string id, ChannelGroupType type)
+        {
+            Id = id;
+            Type = type;
+        }
+
+        public string Id { get; }
+        public string Title => Id;
+        public string ImageUrl => null;
+        public ChannelGroupType Type { get; }
+    }
+
+    sealed class TestTrack : ITrack
+    {
+        public TestTrack(string title, double leftDuration)
+        {
+            Title = title;
+            LeftDuration = leftDuration;
+        }
+
+        public string Title { get; }
+        public double LeftDuration { get; set; }
+        public string Artist => null;
+        public string Song => null;
+        public string AlbumCover => null;
+        public string WasPlayed => null;
+        public string TrackDisplayDuration => null;
+        public string TrackDisplayProgress => null;
+        public string TrackDisplayLeftDuration => null;
+        public double TrackSecondsDuration => 0;
+        public double TrackProgress => 0;
+        public int TrackProgressPercentage => 0;
+        public string TrackId => Title;
+        public string ChannelName => null;
+        public string SongDisplay => null;
+    }
+}
