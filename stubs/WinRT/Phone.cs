@@ -2,6 +2,8 @@
 // the app's process afresh, and shows what the app puts outside itself as one printed line.
 using System;
 using Windows.ApplicationModel.Core;
+using Windows.Media;
+using Windows.Media.Playback;
 using Windows.Storage;
 
 namespace WinRT
@@ -16,6 +18,21 @@ namespace WinRT
             CoreApplication.MainView.CoreWindow.Dispatcher.Shutdown();
             CoreApplication.MainView = new CoreApplicationView();
             ApplicationData.Reset();
+            BackgroundMediaPlayer.Reset();
+            SystemMediaTransportControls.Reset();
+        }
+
+        /// <summary>
+        /// The stream the player has been given, as the phone would play it.
+        /// </summary>
+        public static Uri PlayerSource => BackgroundMediaPlayer.Current.Source;
+
+        /// <summary>
+        /// Presses one of the lock screen's transport buttons.
+        /// </summary>
+        public static void Press(SystemMediaTransportControlsButton button)
+        {
+            SystemMediaTransportControls.GetForCurrentView().Press(button);
         }
 
         /// <summary>
