@@ -5,6 +5,7 @@ using Windows.ApplicationModel.Core;
 using Windows.Media;
 using Windows.Media.Playback;
 using Windows.Storage;
+using Windows.UI.Xaml;
 
 namespace WinRT
 {
@@ -20,6 +21,8 @@ namespace WinRT
             ApplicationData.Reset();
             BackgroundMediaPlayer.Reset();
             SystemMediaTransportControls.Reset();
+            Application.Current = null;
+            Window.Current = new Window();
         }
 
         /// <summary>

@@ -31,9 +31,9 @@ namespace Windows.Storage
         ApplicationData()
         {
             var root = Environment.GetEnvironmentVariable("PHONE_APPDATA")
-                       ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PhoneAppData");
-            LocalFolder = new StorageFolder(Directory.CreateDirectory(System.IO.Path.Combine(root, "LocalState")).FullName);
-            LocalSettings = new ApplicationDataContainer(System.IO.Path.Combine(root, "settings.json"));
+                       ?? Path.Combine(Path.GetTempPath(), "PhoneAppData");
+            LocalFolder = new StorageFolder(Directory.CreateDirectory(Path.Combine(root, "LocalState")).FullName);
+            LocalSettings = new ApplicationDataContainer(Path.Combine(root, "settings.json"));
         }
 
         internal static void Reset()

@@ -91,6 +91,9 @@ namespace Windows.UI.Core
                 {
                     work();
                 }
+                catch (Exception e) when (Windows.UI.Xaml.Application.Handle(e))
+                {
+                }
                 catch (Exception e)
                 {
                     WinRT.Phone.Show("app: unhandled " + e.GetType().Name + ": " + e.Message);

@@ -1,13 +1,104 @@
-// Stand-in for Windows.UI.Xaml: the timer that ticks on the UI thread, and frame navigation.
+// Stand-in for Windows.UI.Xaml: the application and its window, the timer that ticks on the UI
+// thread, and frame navigation. No markup is rendered: a page is its code and its DataContext.
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Windows.ApplicationModel.Activation;
 using Windows.ApplicationModel.Core;
 using Windows.UI.Core;
 using Windows.UI.Xaml.Navigation;
 
 namespace Windows.UI.Xaml
 {
+    public delegate void ApplicationInitializationCallback(ApplicationInitializationCallbackParams p);
+
+    public sealed class ApplicationInitializationCallbackParams
+    {
+        internal ApplicationInitializationCallbackParams()
+        {
+        }
+    }
+
+    public class Application
+    {
+        public static Application Current { get; internal set; }
+
+        public IDictionary<object, object> Resources { get; } = new Dictionary<object, object>();
+
+        public event EventHandler<UnhandledExceptionEventArgs> UnhandledException;
+
+        public event EventHandler<object> Suspending;
+
+        public event EventHandler<object> Resuming;
+
+        public Application()
+        {
+            Current = this;
+        }
+
+        /// <summary>
+        /// Makes the application on the UI thread.
+        /// </summary>
+        public static void Start(ApplicationInitializationCallback callback)
+        {
+            CoreApplication.MainView.CoreWindow.Dispatcher.Post(() => callback(new ApplicationInitializationCallbackParams()));
+        }
+
+        protected virtual void OnLaunched(LaunchActivatedEventArgs args)
+        {
+        }
+
+        internal void Launch(string arguments)
+        {
+            OnLaunched(new LaunchActivatedEventArgs(arguments));
+        }
+
+        internal void Suspend()
+        {
+            Suspending?.Invoke(this, null);
+        }
+
+        internal void Resume()
+        {
+            Resuming?.Invoke(this, null);
+        }
+
+        /// <summary>
+        /// Raises UnhandledException for an exception that escaped work on the UI thread; true when handled.
+        /// </summary>
+        internal static bool Handle(Exception exception)
+        {
+            var args = new UnhandledExceptionEventArgs(exception);
+            Current?.UnhandledException?.Invoke(Current, args);
+            return args.Handled;
+        }
+    }
+
+    public sealed class UnhandledExceptionEventArgs
+    {
+        public Exception Exception { get; }
+
+        public string Message => Exception.Message;
+
+        public bool Handled { get; set; }
+
+        internal UnhandledExceptionEventArgs(Exception exception)
+        {
+            Exception = exception;
+        }
+    }
+
+    public sealed class Window
+    {
+        public static Window Current { get; internal set; } = new Window();
+
+        public object Content { get; set; }
+
+        public void Activate()
+        {
+        }
+    }
+
     public class DispatcherTimer
     {
         readonly CoreDispatcher _dispatcher = CoreApplication.MainView.CoreWindow.Dispatcher;
@@ -70,6 +161,14 @@ namespace Windows.UI.Xaml.Navigation
 
 namespace Windows.UI.Xaml.Controls
 {
+    public class ItemClickEventArgs
+    {
+        /// <summary>
+        /// The item clicked, set by the list that was clicked.
+        /// </summary>
+        public object ClickedItem { get; set; }
+    }
+
     public class Page
     {
         public object DataContext { get; set; }
@@ -118,6 +217,16 @@ namespace Windows.UI.Xaml.Controls
             var page = (Page)Activator.CreateInstance(entry.Key);
             Content = page;
             page.OnNavigatedTo(args);
+        }
+    }
+}
+
+namespace Windows.UI.Xaml.Media.Imaging
+{
+    public sealed class BitmapImage
+    {
+        public BitmapImage(Uri uriSource)
+        {
         }
     }
 }

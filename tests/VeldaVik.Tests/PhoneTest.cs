@@ -3,10 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
+using CommonServiceLocator;
 using Microsoft.AspNetCore.Builder;
 using RadioApi;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
+using Windows.ApplicationModel.Core;
+using Windows.UI.Core;
 using WinRT;
 using Xunit;
 
@@ -40,6 +44,39 @@ namespace VeldaVik.Tests
         protected static WebApplication StartApi(string dataPath)
         {
             return RadioServer.Start("http://127.0.0.1:0", dataPath);
+        }
+
+        protected static T Get<T>()
+        {
+            return ServiceLocator.Current.GetInstance<T>();
+        }
+
+        /// <summary>
+        /// Runs the work on the app's UI thread, as a binding would, and gives back its result.
+        /// </summary>
+        protected static T Ui<T>(Func<T> work)
+        {
+            var done = new TaskCompletionSource<T>();
+            CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
+            {
+                try
+                {
+                    done.SetResult(work());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Starts the work on the UI thread and waits until it has run to its end there.
+        /// </summary>
+        protected static void Ui(Func<Task> work)
+        {
+            Ui<Task>(work).GetAwaiter().GetResult();
         }
 
         protected static void WaitUntil(Func<bool> condition, int seconds = 10)

@@ -1,5 +1,5 @@
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Threading.Tasks;
 using Windows.UI.Xaml.Navigation;

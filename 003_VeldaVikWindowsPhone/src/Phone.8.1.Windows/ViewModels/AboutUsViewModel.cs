@@ -1,5 +1,5 @@
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -64,12 +64,12 @@ namespace VeldaVik.ViewModels
 
             switch (args.State)
             {
-                case Common.Enums.ChannelPlayState.Playing:
-                case Common.Enums.ChannelPlayState.Buffered:
+                case Common.Enums.ChannelPlayState.Start:
+                case Common.Enums.ChannelPlayState.Continue:
                     channel.IsPlaying = true;
                     break;
-                case Common.Enums.ChannelPlayState.Paused:
-                case Common.Enums.ChannelPlayState.Stopped:
+                case Common.Enums.ChannelPlayState.Pause:
+                case Common.Enums.ChannelPlayState.Stop:
                     channel.IsPlaying = false;
                     break;
             }

@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Views;
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {

@@ -2,13 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Resources;
-using GalaSoft.MvvmLight.Messaging;
 using VeldaVik.Common.Api;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
 using VeldaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using VeldaVik.Common;
@@ -115,7 +114,7 @@ namespace VeldaVik.Services.Implementations
         {
             switch (backgroundMessageType)
             {
-                case BackgroundMessageType.Init:
+                case BackgroundMessageType.ActiveStream:
                     if (string.IsNullOrEmpty(data))
                     {
                         return;
@@ -134,10 +133,10 @@ namespace VeldaVik.Services.Implementations
                     });
 
                     break;
-                case BackgroundMessageType.Next:
+                case BackgroundMessageType.RequestNext:
                     await MainThreadInvoker.InvokeOnMainThread(PlayNext);
                     break;
-                case BackgroundMessageType.Previous:
+                case BackgroundMessageType.RequestPrevious:
                     await MainThreadInvoker.InvokeOnMainThread(PlayPrevious);
                     break;
             }
@@ -248,7 +247,7 @@ namespace VeldaVik.Services.Implementations
             _backgroundAudioService.Pause();
             _settingsService.IsBackgroundAudioActive = false;
 
-            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Paused));
+            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Pause));
         }
 
         public void Play()
@@ -260,7 +259,7 @@ namespace VeldaVik.Services.Implementations
 
             _backgroundAudioService.Play();
             _settingsService.IsBackgroundAudioActive = true;
-            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Resumed));
+            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Continue));
         }
 
         public async Task<ITrack> GetTrackOnAir(IChannel channel)
@@ -315,11 +314,11 @@ namespace VeldaVik.Services.Implementations
             ActiveChannel = channel;
             await _storageService.SaveObject(BroadcastChannelKey, ActiveChannel.GetState());
 
-            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Playing));
+            ChannelStateChanged(this, new ChannelPlayStateChangedArgs(ActiveChannel, ChannelPlayState.Start));
 
             if (last != null && !last.Equals(ActiveChannel))
             {
-                ChannelStateChanged(this, new ChannelPlayStateChangedArgs(last, ChannelPlayState.IsStopped));
+                ChannelStateChanged(this, new ChannelPlayStateChangedArgs(last, ChannelPlayState.Stop));
             }
         }
 
@@ -334,7 +333,7 @@ namespace VeldaVik.Services.Implementations
 
             ActiveTrack = track;
 
-            TrackStateChanged(this, new TrackPlayStateChangedArgs(ActiveTrack, TrackPlayState.Playing, ActiveChannel, ActiveTrack?.LeftDuration ?? 0));
+            TrackStateChanged(this, new TrackPlayStateChangedArgs(ActiveTrack, TrackPlayState.Play, ActiveChannel, ActiveTrack?.LeftDuration ?? 0));
 
             if (_subscribedTimer != null && _subscribedTimer.Channel == ActiveChannel)
             {

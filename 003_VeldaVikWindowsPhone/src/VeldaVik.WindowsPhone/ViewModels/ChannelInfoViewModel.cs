@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using VeldaVik.Common.Utils;
 using VeldaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
+using Windows.ApplicationModel.Resources;
 
 namespace VeldaVik.ViewModels
 {
@@ -12,6 +14,12 @@ namespace VeldaVik.ViewModels
         private readonly IChannel _channel;
         private ObservableCollection<ITrack> _channelHistory;
         private ITrack _trackOnAir;
+
+        public ChannelStateViewModel(IChannel channel, IServiceLocator locator)
+            : base(new ResourceLoader().GetString("ChannelStateSectionTitle"), locator)
+        {
+            _channel = channel;
+        }
 
         public ITrack TrackOnAir
         {
@@ -67,11 +75,11 @@ namespace VeldaVik.ViewModels
                 return;
             switch (args.State)
             {
-                case TrackPlayState.OnAir:
+                case TrackPlayState.Play:
                     TrackOnAir = args.Track;
                     break;
-                case TrackPlayState.Started:
-                case TrackPlayState.Stopped:
+                case TrackPlayState.ProgressChanged:
+                case TrackPlayState.Finish:
                     TrackOnAir = args.Track;
                     TrackOnAir.LeftDuration = args.LeftProgress;
                     break;

@@ -6,6 +6,7 @@ using VeldaVik.Common.Api.Models;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
 using VeldaVik.Extensions;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -74,8 +75,8 @@ namespace VeldaVik.ViewModels
         }
 
         public ChannelViewModel(Channel channel,
-            Microsoft.Practices.ServiceLocation.IServiceLocator locator,
-            ChannelType channelType = ChannelType.Default) : base(locator)
+            IServiceLocator locator,
+            ChannelType channelType = ChannelType.Professional) : base(locator)
         {
             Title = channel.Name ?? channel.Title;
             ImageUrl = channel.Logo;
@@ -85,7 +86,7 @@ namespace VeldaVik.ViewModels
             _isFavorite = FavoritesService.IsFavorite(this);
         }
 
-        public ChannelViewModel(SearchResult searchEntry, Microsoft.Practices.ServiceLocation.IServiceLocator locator) : base(locator)
+        public ChannelViewModel(SearchResult searchEntry, IServiceLocator locator) : base(locator)
         {
             Title = searchEntry.Title;
             ImageUrl = searchEntry.PicUrl;
@@ -97,14 +98,14 @@ namespace VeldaVik.ViewModels
                     Type = ChannelType.Personal;
                     break;
                 default:
-                    Type = ChannelType.Default;
+                    Type = ChannelType.Professional;
                     break;
             }
 
             _isFavorite = FavoritesService.IsFavorite(this);
         }
 
-        public ChannelViewModel(PersonalChannel channel, Microsoft.Practices.ServiceLocation.IServiceLocator locator) : base(locator)
+        public ChannelViewModel(PersonalChannel channel, IServiceLocator locator) : base(locator)
         {
             Title = channel.Title;
             ImageUrl = channel.Logo;
@@ -114,7 +115,7 @@ namespace VeldaVik.ViewModels
             _isFavorite = FavoritesService.IsFavorite(this);
         }
 
-        public ChannelViewModel(ChannelState channel, Microsoft.Practices.ServiceLocation.IServiceLocator locator) : base(locator)
+        public ChannelViewModel(ChannelState channel, IServiceLocator locator) : base(locator)
         {
             Title = channel.Title;
             ImageUrl = channel.ImageUrl;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -57,16 +57,16 @@ namespace VeldaVik.ViewModels
                 return;
             switch (args.State)
             {
-                case ChannelPlayState.TrackStarted:
+                case ChannelPlayState.Start:
                     channel.IsPlaying = true;
                     break;
-                case ChannelPlayState.TrackStopped:
+                case ChannelPlayState.Pause:
                     channel.IsPlaying = false;
                     break;
-                case ChannelPlayState.ChannelStarted:
+                case ChannelPlayState.Continue:
                     channel.IsPlaying = true;
                     break;
-                case ChannelPlayState.ChannelStopped:
+                case ChannelPlayState.Stop:
                     channel.IsPlaying = false;
                     break;
             }

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight.Command;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -115,12 +115,12 @@ namespace VeldaVik.ViewModels
 
             switch (args.State)
             {
-                case ChannelPlayState.Prepare:
-                case ChannelPlayState.Playing:
+                case ChannelPlayState.Start:
+                case ChannelPlayState.Continue:
                     vm.IsPlaying = true;
                     break;
-                case ChannelPlayState.Stopped:
-                case ChannelPlayState.Error:
+                case ChannelPlayState.Pause:
+                case ChannelPlayState.Stop:
                     vm.IsPlaying = false;
                     break;
             }

@@ -1,7 +1,7 @@
 using VeldaVik.Common.Api.Models;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -17,7 +17,7 @@ namespace VeldaVik.ViewModels
             Id = group.GroupId;
             Title = group.Name;
             ImageUrl = group.PicUrlSquare;
-            Type = ChannelGroupType.Group;
+            Type = ChannelGroupType.Professional;
         }
 
         public GroupViewModel(PersonalGroup group, IServiceLocator locator) : base(locator)

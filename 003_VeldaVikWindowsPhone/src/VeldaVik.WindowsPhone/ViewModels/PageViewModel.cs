@@ -8,8 +8,7 @@ using VeldaVik.Common.Enums;
 using VeldaVik.Common.Extensions;
 using VeldaVik.Common.Utils;
 using VeldaVik.Extensions;
-using VeldaVik.HttpClient;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Navigation;
 
@@ -47,12 +46,12 @@ namespace VeldaVik.ViewModels
 
         private async void BackgroundAudioServiceOnStateChanged(ChannelPlayState channelPlayState)
         {
-            await MainThreadInvoker.InvokeOnMainThread(() => { this.IsPlaying = channelPlayState == ChannelPlayState.Playing; });
+            await MainThreadInvoker.InvokeOnMainThread(() => { this.IsPlaying = channelPlayState == ChannelPlayState.Start; });
         }
 
         private void BroadcastServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
         {
-            if (args.State == ChannelPlayState.Playing) this.ActiveChannel = args.Channel;
+            if (args.State == ChannelPlayState.Start) this.ActiveChannel = args.Channel;
         }
 
         private void BroadcastServiceOnTrackStateChanged(object sender, TrackPlayStateChangedArgs args)
@@ -61,12 +60,12 @@ namespace VeldaVik.ViewModels
 
             switch (args.State)
             {
-                case TrackPlayState.Next:
+                case TrackPlayState.Play:
                     this.ActiveTrack = args.Track;
                     break;
 
-                case TrackPlayState.Cooldown:
-                case TrackPlayState.Playing:
+                case TrackPlayState.ProgressChanged:
+                case TrackPlayState.Finish:
                     if (this.ActiveTrack != null) this.ActiveTrack.LeftDuration = args.LeftProgress;
 
                     break;

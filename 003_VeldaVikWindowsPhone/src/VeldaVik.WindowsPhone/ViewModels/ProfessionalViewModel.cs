@@ -6,7 +6,7 @@ using GalaSoft.MvvmLight.Command;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
 using VeldaVik.Extensions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Windows.UI.Xaml.Controls;
 
 namespace VeldaVik.ViewModels
@@ -14,7 +14,7 @@ namespace VeldaVik.ViewModels
     public class ProfessionalViewModel : SectionViewModel
     {
         private ObservableCollection<IChannelGroup> _groups;
-        private ChannelGroupType _selectedGroupType = ChannelGroupType.Theme;
+        private ChannelGroupType _selectedGroupType = ChannelGroupType.Subject;
 
         public ProfessionalViewModel(string title, IServiceLocator locator) : base(title, locator)
         {
@@ -35,7 +35,7 @@ namespace VeldaVik.ViewModels
 
         private async Task GroupByGenre()
         {
-            SelectedGroupType = ChannelGroupType.Genre;
+            SelectedGroupType = ChannelGroupType.Professional;
             await UpdateGroups();
         }
 
@@ -43,11 +43,11 @@ namespace VeldaVik.ViewModels
 
         private async Task GroupByTheme()
         {
-            SelectedGroupType = ChannelGroupType.Theme;
+            SelectedGroupType = ChannelGroupType.Subject;
             await UpdateGroups();
         }
 
-        public bool IsGroupByTheme => SelectedGroupType == ChannelGroupType.Theme;
+        public bool IsGroupByTheme => SelectedGroupType == ChannelGroupType.Subject;
 
         public ChannelGroupType SelectedGroupType
         {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -70,12 +70,12 @@ namespace VeldaVik.ViewModels
             if (channel == null) return;
             switch (args.State)
             {
-                    case ChannelPlayState.Failed:
-                    case ChannelPlayState.Idle:
+                    case ChannelPlayState.Pause:
+                    case ChannelPlayState.Stop:
                         channel.IsPlaying = false;
                     break;
-                    case ChannelPlayState.Started:
-                    case ChannelPlayState.Starting:
+                    case ChannelPlayState.Start:
+                    case ChannelPlayState.Continue:
                         channel.IsPlaying = true;
                         break;
             }

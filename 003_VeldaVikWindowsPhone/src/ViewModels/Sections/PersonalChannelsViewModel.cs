@@ -6,7 +6,7 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {
@@ -105,12 +105,12 @@ namespace VeldaVik.ViewModels
 
             switch (args.State)
             {
-                case Common.Enums.ChannelPlayState.Playing:
-                case Common.Enums.ChannelPlayState.Buffering:
+                case Common.Enums.ChannelPlayState.Start:
+                case Common.Enums.ChannelPlayState.Continue:
                     foundChannel.IsPlaying = true;
                     break;
-                case Common.Enums.ChannelPlayState.NotPlaying:
-                case Common.Enums.ChannelPlayState.NotAvailable:
+                case Common.Enums.ChannelPlayState.Pause:
+                case Common.Enums.ChannelPlayState.Stop:
                     foundChannel.IsPlaying = false;
                     break;
             }

@@ -4,7 +4,7 @@ using VeldaVik.Common.Enums;
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
 using VeldaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -28,7 +28,7 @@ namespace VeldaVik.Services.Implementations
         {
             switch (groupType)
             {
-                case ChannelGroupType.Standard:
+                case ChannelGroupType.Professional:
                     return await this.GetGroups();
                     
                 case ChannelGroupType.Subject:
@@ -118,7 +118,7 @@ namespace VeldaVik.Services.Implementations
         {
             switch (group.Type)
             {
-                case ChannelGroupType.Standard:
+                case ChannelGroupType.Professional:
                     var result =  await _apiService.GetChannelsForGroup(group);
                     return result?.Result?.Select(q => _fabric.CreateChannelViewModel(q)) ?? new IChannel[0];
                 case ChannelGroupType.Subject:

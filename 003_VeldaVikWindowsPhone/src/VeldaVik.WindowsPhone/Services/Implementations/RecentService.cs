@@ -6,7 +6,7 @@ using VeldaVik.Common.Enums;
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
 using VeldaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.Services.Implementations
 {
@@ -33,7 +33,7 @@ namespace VeldaVik.Services.Implementations
 
 	    private async void RadioServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
 	    {
-		    if (args.State != ChannelPlayState.Playing) return;
+		    if (args.State != ChannelPlayState.Start) return;
 
 		    var channel = args.Channel.GetState();
 

@@ -2,19 +2,14 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Views;
 using VeldaVik.Common;
-using VeldaVik.Common.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Newtonsoft.Json;
 using VeldaVik.Common.Utils;
 using VeldaVik.Common.Enums;
-using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Controls.Primitives;
-using Windows.UI.Xaml.Data;
-using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 
@@ -105,7 +100,7 @@ namespace VeldaVik.ViewModels
                         Channel = await RadioService.GetChannel(parameters.ChannelId, parameters.Type);
                     }
 
-                    Sections = new[] { Fabric.CreateChannelStateViewModel(Channel), Fabric.CreateChannelInfoViewModel(Channel) };
+                    Sections = new SectionViewModel[] { Fabric.CreateChannelStateViewModel(Channel), Fabric.CreateChannelInfoViewModel(Channel) };
                     await Sections[0].Activated();
 
                     if (parameters.IsAutoPlay && navigationArgs.NavigationMode != NavigationMode.Back)

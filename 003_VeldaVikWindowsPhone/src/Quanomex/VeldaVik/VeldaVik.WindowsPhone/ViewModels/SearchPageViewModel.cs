@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Windows.UI.Xaml.Navigation;
 
 namespace VeldaVik.ViewModels
@@ -72,9 +72,9 @@ namespace VeldaVik.ViewModels
         {
             Sections = new[]
             {
-                Fabric.CreateSearchViewModel(ChannelType.Radio),
-                Fabric.CreateSearchViewModel(ChannelType.TV),
-                Fabric.CreateSearchViewModel(ChannelType.Teleradio)
+                Fabric.CreateSearchViewModel(ChannelType.Professional),
+                Fabric.CreateSearchViewModel(ChannelType.Personal),
+                Fabric.CreateSearchViewModel(ChannelType.All)
             };
         }
 
@@ -96,7 +96,7 @@ namespace VeldaVik.ViewModels
             ChannelType? param = GetParamOrDefault<ChannelType?>(navigationArgs);
 
 
-            SearchViewModel section = Sections.FirstOrDefault(q => q.SearchFilter == (param ?? ChannelType.Radio));
+            SearchViewModel section = Sections.FirstOrDefault(q => q.SearchFilter == (param ?? ChannelType.Professional));
             if (section != null)
             {
                 SelectedTabIndex = Array.IndexOf(Sections, section);

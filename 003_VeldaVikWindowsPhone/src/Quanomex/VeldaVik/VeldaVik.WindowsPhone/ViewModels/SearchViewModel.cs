@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Windows.ApplicationModel.Resources;
 
 namespace VeldaVik.ViewModels

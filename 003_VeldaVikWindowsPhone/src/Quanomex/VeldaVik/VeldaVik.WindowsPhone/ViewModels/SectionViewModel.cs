@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Windows.UI.Xaml.Navigation;
 
 namespace VeldaVik.ViewModels

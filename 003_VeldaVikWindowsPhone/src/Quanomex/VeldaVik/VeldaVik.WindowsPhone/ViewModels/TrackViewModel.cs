@@ -1,7 +1,7 @@
 using System;
 using VeldaVik.Common.Api.Models;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VeldaVik.ViewModels
 {

@@ -1,6 +1,6 @@
 using System;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Views;
 using VeldaVik.Common.Services.Implementations;
 using VeldaVik.Common.Api;

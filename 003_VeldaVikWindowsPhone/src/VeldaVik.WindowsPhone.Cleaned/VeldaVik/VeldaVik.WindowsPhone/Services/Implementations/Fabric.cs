@@ -4,7 +4,7 @@ using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
 using VeldaVik.Services.Interfaces;
 using VeldaVik.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Windows.Input;
 using Windows.ApplicationModel.Resources;
@@ -85,7 +85,7 @@ namespace VeldaVik.Services.Implementations
 
         public IChannelGroup CreateAirGroup()
         {
-            return new GroupViewModel("1", _resourceLoader.GetString("AirSectionTitle"), ChannelGroupType.Parent,
+            return new GroupViewModel("1", _resourceLoader.GetString("AirSectionTitle"), ChannelGroupType.Professional,
                 _locator);
         }
 
@@ -94,7 +94,7 @@ namespace VeldaVik.Services.Implementations
             return new MenuItemViewModel(_locator, title, image, command);
         }
 
-        public IChannel CreateChannelViewModel(Channel channel, ChannelType channelType = ChannelType.Unknown)
+        public IChannel CreateChannelViewModel(Channel channel, ChannelType channelType = ChannelType.Professional)
         {
             return SetPlayingStateForChannelIfNeeded(new ChannelViewModel(channel, _locator, channelType));
         }

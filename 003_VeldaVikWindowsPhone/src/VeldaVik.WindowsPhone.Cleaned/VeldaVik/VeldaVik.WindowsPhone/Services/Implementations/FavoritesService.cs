@@ -1,6 +1,6 @@
 using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

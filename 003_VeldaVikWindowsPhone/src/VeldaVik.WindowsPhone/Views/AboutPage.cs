@@ -1,0 +1,10 @@
+namespace VeldaVik.Views
+{
+    public sealed class AboutPage : NavigatablePage
+    {
+        public AboutPage()
+        {
+            DataContext = Locator.About;
+        }
+    }
+}

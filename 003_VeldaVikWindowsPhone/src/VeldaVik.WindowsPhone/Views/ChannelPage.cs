@@ -1,0 +1,10 @@
+namespace VeldaVik.Views
+{
+    public sealed class ChannelPage : NavigatablePage
+    {
+        public ChannelPage()
+        {
+            DataContext = Locator.Channel;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VeldaVik.Views
+{
+    public sealed class GroupPage : NavigatablePage
+    {
+        public GroupPage()
+        {
+            DataContext = Locator.Group;
+        }
+    }
+}

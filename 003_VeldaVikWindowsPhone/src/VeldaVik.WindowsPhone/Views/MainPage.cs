@@ -1,0 +1,10 @@
+namespace VeldaVik.Views
+{
+    public sealed class MainPage : NavigatablePage
+    {
+        public MainPage()
+        {
+            DataContext = Locator.Main;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VeldaVik.Views
+{
+    public sealed class SearchPage : NavigatablePage
+    {
+        public SearchPage()
+        {
+            DataContext = Locator.Search;
+        }
+    }
+}
