@@ -1,9 +1,11 @@
 // Stand-in for the phone itself: the host side of the Windows Runtime stand-in. The phone starts
 // the app's process afresh, and shows what the app puts outside itself as one printed line.
 using System;
+using System.Threading.Tasks;
 using Windows.ApplicationModel.Core;
 using Windows.Media;
 using Windows.Media.Playback;
+using Windows.Phone.UI.Input;
 using Windows.Storage;
 using Windows.UI.Xaml;
 
@@ -23,6 +25,62 @@ namespace WinRT
             SystemMediaTransportControls.Reset();
             Application.Current = null;
             Window.Current = new Window();
+            HardwareButtons.Reset();
+        }
+
+        /// <summary>
+        /// Launches the app that Application.Start made, with the launch arguments (a pinned tile's, or none).
+        /// </summary>
+        public static void Launch(string arguments)
+        {
+            OnUi(() => Application.Current.Launch(arguments));
+        }
+
+        /// <summary>
+        /// Presses the back button; false when the app let it through, and the phone closes the app.
+        /// </summary>
+        public static bool PressBack()
+        {
+            return OnUi(HardwareButtons.PressBack);
+        }
+
+        public static void Suspend()
+        {
+            OnUi(() => Application.Current.Suspend());
+        }
+
+        public static void Resume()
+        {
+            OnUi(() => Application.Current.Resume());
+        }
+
+        /// <summary>
+        /// Runs the work on the app's UI thread and gives back its result.
+        /// </summary>
+        public static T OnUi<T>(Func<T> work)
+        {
+            var done = new TaskCompletionSource<T>();
+            CoreApplication.MainView.CoreWindow.Dispatcher.Post(() =>
+            {
+                try
+                {
+                    done.SetResult(work());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        static void OnUi(Action work)
+        {
+            OnUi(() =>
+            {
+                work();
+                return true;
+            });
         }
 
         /// <summary>

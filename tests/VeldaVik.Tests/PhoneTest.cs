@@ -9,8 +9,7 @@ using Microsoft.AspNetCore.Builder;
 using RadioApi;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
-using Windows.ApplicationModel.Core;
-using Windows.UI.Core;
+using Windows.Media.Playback;
 using WinRT;
 using Xunit;
 
@@ -29,11 +28,30 @@ namespace VeldaVik.Tests
 
         protected string AppData { get; } = Directory.CreateTempSubdirectory("veldavik-test").FullName;
 
+        readonly StringWriter _printed = new StringWriter();
+        readonly TextWriter _console;
+
         protected PhoneTest()
         {
+            _console = TextWriter.Synchronized(_printed);
+            Console.SetOut(_console);
             Environment.SetEnvironmentVariable("PHONE_APPDATA", AppData);
             UseApi(SharedApi.Value.Urls.First());
             Phone.Reset();
+        }
+
+        /// <summary>
+        /// What the phone has printed: what it shows outside the app.
+        /// </summary>
+        protected string Printed
+        {
+            get
+            {
+                lock (_console)
+                {
+                    return _printed.ToString();
+                }
+            }
         }
 
         protected static void UseApi(string url)
@@ -56,19 +74,7 @@ namespace VeldaVik.Tests
         /// </summary>
         protected static T Ui<T>(Func<T> work)
         {
-            var done = new TaskCompletionSource<T>();
-            CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
-            {
-                try
-                {
-                    done.SetResult(work());
-                }
-                catch (Exception e)
-                {
-                    done.SetException(e);
-                }
-            });
-            return done.Task.GetAwaiter().GetResult();
+            return Phone.OnUi(work);
         }
 
         /// <summary>
@@ -77,6 +83,17 @@ namespace VeldaVik.Tests
         protected static void Ui(Func<Task> work)
         {
             Ui<Task>(work).GetAwaiter().GetResult();
+        }
+
+        protected static MediaPlayer Player => BackgroundMediaPlayer.Current;
+
+        /// <summary>
+        /// Waits until the player plays the stream of the professional channel with the id.
+        /// </summary>
+        protected static void WaitForStream(string id)
+        {
+            WaitUntil(() => Phone.PlayerSource?.AbsolutePath == "/stream/" + id + "/channel/MP3/128"
+                            && Player.CurrentState == MediaPlayerState.Playing);
         }
 
         protected static void WaitUntil(Func<bool> condition, int seconds = 10)

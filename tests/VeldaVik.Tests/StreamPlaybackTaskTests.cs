@@ -34,8 +34,6 @@ namespace VeldaVik.Tests
                 _answers.Enqueue(JsonConvert.DeserializeObject<MediaStream>((string)e.Data["ActiveStream"]));
         }
 
-        static MediaPlayer Player => BackgroundMediaPlayer.Current;
-
         static SystemMediaTransportControls Transport => SystemMediaTransportControls.GetForCurrentView();
 
         static void Send(string key, object value)
@@ -46,12 +44,6 @@ namespace VeldaVik.Tests
         static MediaStream[] Streams(params ChannelState[] channels)
         {
             return channels.Select(channel => new MediaStream(channel, null)).ToArray();
-        }
-
-        static void WaitForStream(string id)
-        {
-            WaitUntil(() => Phone.PlayerSource?.AbsolutePath == "/stream/" + id + "/channel/MP3/128"
-                            && Player.CurrentState == MediaPlayerState.Playing);
         }
 
         [Fact]
