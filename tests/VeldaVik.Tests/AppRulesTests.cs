@@ -16,9 +16,6 @@ namespace VeldaVik.Tests
     /// </summary>
     public class AppRulesTests : PhoneTest
     {
-        static readonly ChannelState Rock = new ChannelState("Velda Rock", "5", null, ChannelType.Professional, null);
-        static readonly ChannelState Jazz = new ChannelState("Night Jazz", "6", null, ChannelType.Professional, null);
-        static readonly ChannelState Synth = new ChannelState("Synth Wave", "7", null, ChannelType.Professional, null);
 
         public AppRulesTests()
         {

@@ -22,6 +22,10 @@ namespace VeldaVik.Tests
     /// </summary>
     public abstract class PhoneTest
     {
+        protected static readonly ChannelState Rock = new ChannelState("Velda Rock", "5", null, ChannelType.Professional, null);
+        protected static readonly ChannelState Jazz = new ChannelState("Night Jazz", "6", null, ChannelType.Professional, null);
+        protected static readonly ChannelState Synth = new ChannelState("Synth Wave", "7", null, ChannelType.Professional, null);
+
         static readonly Lazy<WebApplication> SharedApi = new Lazy<WebApplication>(() => StartApi(RadioData));
 
         protected static string RadioData => Path.Combine(AppContext.BaseDirectory, "radio.json");

@@ -19,9 +19,6 @@ namespace VeldaVik.Tests
     /// </summary>
     public class StreamPlaybackTaskTests : PhoneTest
     {
-        static readonly ChannelState Rock = new ChannelState("Velda Rock", "5", null, ChannelType.Professional, null);
-        static readonly ChannelState Jazz = new ChannelState("Night Jazz", "6", null, ChannelType.Professional, null);
-        static readonly ChannelState Synth = new ChannelState("Synth Wave", "7", null, ChannelType.Professional, null);
         const string RockUrl = "http://127.0.0.1:9/rock";
 
         readonly BackgroundTaskInstance _instance = new BackgroundTaskInstance();
