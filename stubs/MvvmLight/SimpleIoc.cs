@@ -39,11 +39,12 @@ namespace GalaSoft.MvvmLight.Ioc
             lock (_factories)
             {
                 var instances = _instances[serviceType];
+                key = key ?? string.Empty;
                 object instance;
-                if (!instances.TryGetValue(key ?? string.Empty, out instance))
+                if (!instances.TryGetValue(key, out instance))
                 {
                     instance = _factories[serviceType]();
-                    instances[key ?? string.Empty] = instance;
+                    instances[key] = instance;
                 }
                 return instance;
             }

@@ -33,25 +33,25 @@ namespace PhoneHost
             Console.WriteLine(Buttons);
 
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while ((line = Console.ReadLine()?.Trim()) != null && line != "quit")
             {
                 SystemMediaTransportControlsButton button;
-                if (line.Trim() == "back")
+                if (line == "back")
                 {
                     if (!Phone.PressBack())
                     {
                         return;
                     }
                 }
-                else if (line.Trim() == "suspend")
+                else if (line == "suspend")
                 {
                     Phone.Suspend();
                 }
-                else if (line.Trim() == "resume")
+                else if (line == "resume")
                 {
                     Phone.Resume();
                 }
-                else if (Enum.TryParse(line.Trim(), true, out button))
+                else if (Enum.TryParse(line, true, out button))
                 {
                     Phone.Press(button);
                 }
