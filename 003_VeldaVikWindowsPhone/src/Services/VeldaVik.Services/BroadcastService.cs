@@ -342,7 +342,7 @@ namespace VeldaVik.Services.Implementations
 
             if (_activeTimer != null)
             {
-                _activeTimer.TrackStateChanged -= TrackTimerOnTrackStateChanged;
+                _activeTimer.TrackStateChanged -= ActiveTimerOnTrackStateChanged;
                 _activeTimer.TrackProgressChanged -= ActiveTimerOnTrackStateChanged;
             }
 
