@@ -246,12 +246,14 @@ namespace VeldaVik.Tests
             Assert.Equal(new[] { "professional", "personal", "all" }, search.Sections.Select(s => s.Title));
             Assert.Equal(0, Ui(() => search.SelectedTabIndex));
 
+            WaitUntil(() => Ui(() => professional.FoundChannels) != null);
             Ui(() => search.SearchQuery = "jazz");
             WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels))
                             == "Channels found: 2: Night Jazz, Smooth Jazz");
             Ui(() => search.SearchQuery = "ja");
             WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels)) == "Channels found: 0: ");
             Ui(() => search.SelectedTabIndex = 2);
+            WaitUntil(() => Ui(() => search.Sections[2].FoundChannels) != null);
             Ui(() => search.SearchQuery = "indie");
             WaitUntil(() => Ui(() => Names(search.Sections[2].SearchResultChannels)) == "Indie Garage, Indie Morning");
 
