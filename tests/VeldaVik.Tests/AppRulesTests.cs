@@ -117,11 +117,13 @@ namespace VeldaVik.Tests
         }
 
         [Fact]
-        public void A_channels_description_loses_its_html_tags_nbsp_and_runs_of_spaces()
+        public void A_channels_description_loses_its_html_tags_nbsp_and_runs_of_spaces_and_a_missing_one_is_empty()
         {
             var rock = Ui(() => Get<IRadioService>().GetChannel("5", ChannelType.Professional)).GetAwaiter().GetResult();
+            var found = Get<IFabric>().CreateChannelViewModel(new SearchResult { Id = 5, Title = "Velda Rock" });
 
             Assert.Equal("The loudest rock on air, all day.", Get<IFabric>().CreateChannelInfoViewModel(rock).Description);
+            Assert.Equal(string.Empty, Get<IFabric>().CreateChannelInfoViewModel(found).Description);
         }
 
         [Fact]

@@ -156,6 +156,11 @@ namespace VeldaVik.Tests
             Tap(main.OpenActiveChannelCommand);
             var page = WaitFor<ChannelPageViewModel>();
             WaitUntil(() => Ui(() => page.Channel?.Title) == "Velda Rock");
+
+            Assert.True(Phone.PressBack());
+            Tap(air[1].SelectedCommand);
+            WaitUntil(() => Ui(() => main.ActiveChannel.Title) == "Night Jazz");
+            Assert.Equal("Velda Rock", Ui(() => page.ActiveChannel.Title));
         }
 
         [Fact]
@@ -235,6 +240,9 @@ namespace VeldaVik.Tests
             WaitUntil(() => Ui(() => page.IsPlaying));
             Tap(page.PlayPauseCommand);
             WaitUntil(() => Player.CurrentState == MediaPlayerState.Paused);
+
+            Assert.True(Phone.PressBack());
+            WaitUntil(() => Ui(() => main.ActiveChannel?.Title == "Velda Rock" && main.IsActiveChannelFavorite && main.IsPlayEnabled));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace VeldaVik.ViewModels
             get { return _description; }
             set
             {
-                var temp = Regex.Replace(value, "<[^>]+>|&nbsp;", "").Trim();
+                var temp = Regex.Replace(value ?? string.Empty, "<[^>]+>|&nbsp;", "").Trim();
                 _description = Regex.Replace(temp, "\\s{2,}", " "); 
             }
         }

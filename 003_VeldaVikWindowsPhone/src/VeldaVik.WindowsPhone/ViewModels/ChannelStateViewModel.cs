@@ -71,7 +71,7 @@ namespace VeldaVik.ViewModels
 
         private void BroadcastServiceOnTrackStateChanged(object sender, TrackPlayStateChangedArgs args)
         {
-            if (_channel != args.Channel)
+            if (!_channel.Equals(args.Channel))
                 return;
             switch (args.State)
             {

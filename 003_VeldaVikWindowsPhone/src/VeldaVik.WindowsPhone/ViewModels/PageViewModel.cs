@@ -35,13 +35,6 @@ namespace VeldaVik.ViewModels
 
             this.ActiveTrack = this.BroadcastService.ActiveTrack;
             this.ActiveChannel = this.BroadcastService.ActiveChannel;
-
-            this.RecentService.RecentListChanged += this.RecentServiceOnRecentListChanged;
-            this.FavoritesService.FavoriteStateChanged += this.FavoritesServiceOnFavoriteStateChanged;
-            this.BroadcastService.TrackStateChanged += this.BroadcastServiceOnTrackStateChanged;
-            this.BroadcastService.ChannelStateChanged += this.BroadcastServiceOnChannelStateChanged;
-
-            BackgroundAudioService.StateChanged += BackgroundAudioServiceOnStateChanged;
         }
 
         private async void BackgroundAudioServiceOnStateChanged(ChannelPlayState channelPlayState)
@@ -191,6 +184,17 @@ namespace VeldaVik.ViewModels
         {
             this.Logger.Log(this, string.Format("{0} Activated", this.PageId));
 
+            this.RecentService.RecentListChanged += this.RecentServiceOnRecentListChanged;
+            this.FavoritesService.FavoriteStateChanged += this.FavoritesServiceOnFavoriteStateChanged;
+            this.BroadcastService.TrackStateChanged += this.BroadcastServiceOnTrackStateChanged;
+            this.BroadcastService.ChannelStateChanged += this.BroadcastServiceOnChannelStateChanged;
+
+            BackgroundAudioService.StateChanged += BackgroundAudioServiceOnStateChanged;
+
+            this.ActiveTrack = this.BroadcastService.ActiveTrack;
+            this.ActiveChannel = this.BroadcastService.ActiveChannel;
+            this.UpdateNextState();
+            this.UpdatePreviousPlayStates();
             this.IsPlaying = this.BroadcastService.IsPlaying;
 
             RaisePropertyChanged(() => this.IsActiveTrackExists);
@@ -200,6 +204,13 @@ namespace VeldaVik.ViewModels
         public virtual async Task Deactivate(NavigationEventArgs navigationArgs)
         {
             this.Logger.Log(this, string.Format("{0} Deactivated", this.PageId));
+
+            this.RecentService.RecentListChanged -= this.RecentServiceOnRecentListChanged;
+            this.FavoritesService.FavoriteStateChanged -= this.FavoritesServiceOnFavoriteStateChanged;
+            this.BroadcastService.TrackStateChanged -= this.BroadcastServiceOnTrackStateChanged;
+            this.BroadcastService.ChannelStateChanged -= this.BroadcastServiceOnChannelStateChanged;
+
+            BackgroundAudioService.StateChanged -= BackgroundAudioServiceOnStateChanged;
         }
 
         public ICommand OpenActiveChannelCommand

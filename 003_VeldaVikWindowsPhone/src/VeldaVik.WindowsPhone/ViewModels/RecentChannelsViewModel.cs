@@ -45,6 +45,7 @@ namespace VeldaVik.ViewModels
 
         private void RecentServiceOnRecentListChanged(RecentChangedEventArgs args)
         {
+            if (RecentChannels == null) return;
             //существующий канал
             if (args.MovedChannel != null)
             {
@@ -66,7 +67,7 @@ namespace VeldaVik.ViewModels
         private void BroadcastServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
         {
             if (args.Channel == null) return;
-            var channel = RecentChannels.FirstOrDefault(q => q.Equals(args.Channel));
+            var channel = RecentChannels?.FirstOrDefault(q => q.Equals(args.Channel));
             if (channel == null) return;
             switch (args.State)
             {

@@ -84,7 +84,7 @@ namespace VeldaVik.ViewModels
             await base.Activate(navigationArgs);
             if (Sections != null)
             {
-                await Sections[0].Activated();
+                await Sections[SelectedTabIndex].Activated();
             }
             else
             {

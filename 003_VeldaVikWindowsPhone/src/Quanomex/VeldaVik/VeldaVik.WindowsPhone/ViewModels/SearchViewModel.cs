@@ -110,6 +110,7 @@ namespace VeldaVik.ViewModels
 
             _lastCriteria = criteria;
             SearchChannelsResults results = await RadioService.SearchChannels(criteria, SearchFilter, 20);
+            if (criteria != _lastCriteria) return;
 
             SearchResultChannels = results.Channels;
             FoundChannels = string.Format(_resourceLoader.GetString("FoundChannelsFormat"), results.FoundChannelsCount);
