@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using BackgroundAudioTask;
@@ -81,7 +82,7 @@ namespace VeldaVik.Tests
         }
 
         [Fact]
-        public void Next_plays_the_next_favorite_and_wraps_but_only_with_two_favorites_or_more()
+        public void Next_plays_the_next_favorite_and_wraps_but_only_with_two_favorites_or_more_and_a_server_found()
         {
             Send("SetFavorites", Streams(Rock));
             Assert.False(Transport.IsNextEnabled);
@@ -90,6 +91,10 @@ namespace VeldaVik.Tests
 
             Send("SetFavorites", Streams(Rock, Jazz, Synth));
             Assert.True(Transport.IsNextEnabled);
+            var api = Environment.GetEnvironmentVariable("VELDAVIK_API_URL");
+            UseApi("http://127.0.0.1:9");
+            Phone.Press(SystemMediaTransportControlsButton.Next);
+            UseApi(api);
             foreach (var id in new[] { "5", "6", "7", "5" })
             {
                 Phone.Press(SystemMediaTransportControlsButton.Next);
@@ -98,7 +103,7 @@ namespace VeldaVik.Tests
         }
 
         [Fact]
-        public void Previous_plays_the_previous_recent_stream_passing_over_the_active_one()
+        public void Previous_plays_the_previous_recent_stream_passing_over_the_active_one_and_again_goes_further_back()
         {
             Send("PlayStream", new MediaStream(Rock, RockUrl));
             Send("SetRecent", Streams(Rock));
@@ -110,6 +115,9 @@ namespace VeldaVik.Tests
 
             WaitForStream("6");
             Assert.Equal(Jazz, _answers.Last().Channel);
+
+            Phone.Press(SystemMediaTransportControlsButton.Previous);
+            WaitForStream("7");
         }
 
         [Fact]

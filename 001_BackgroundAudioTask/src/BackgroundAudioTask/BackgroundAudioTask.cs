@@ -187,18 +187,22 @@ namespace BackgroundAudioTask
             BackgroundMediaPlayer.SendMessageToForeground(message);
         }
 
-        private async void Play(MediaStream stream)
+        private async void Play(MediaStream stream, bool isPrevious = false)
         {
             if (stream != default(MediaStream) && !stream.Equals(ActiveStream))
             {
                 if (string.IsNullOrEmpty(stream.Url))
                 {
                     var server = await ApiServiceLazy.Value.GetServer(stream.Channel.Id, stream.Channel.Type);
+                    if (server == null)
+                    {
+                        return;
+                    }
                     stream.Url = server.UrlStream;
                 }
 
-                // Add recent stream to the stack, only if we are playing a new stream
-                if (ActiveStream != null)
+                // Add recent stream to the stack, only if we are playing a new stream, not going back to a previous one
+                if (ActiveStream != null && !isPrevious)
                 {
                     RecentStreams.Push(ActiveStream);
                     _transportControl.IsPreviousEnabled = (RecentStreams.Count > 1);
@@ -295,7 +299,7 @@ namespace BackgroundAudioTask
 
             var stream = RecentStreams.Pop();
 
-            Play(stream);
+            Play(stream, true);
         }
 
         private void PlayNext()
