@@ -74,7 +74,7 @@ namespace VeldaVik.ViewModels
             bodyBuilder.AppendLine();
             bodyBuilder.AppendLine("---------------------------------");
             bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackDeviceName"), DeviceService.Name));
-            bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackDeviceManufacturer"), DeviceService.Manufracturer));
+            bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackDeviceManufacturer"), DeviceService.Manufacturer));
             bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackDeviceFirmware"), DeviceService.FirmwareVersion));
             bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackDeviceHardware"), DeviceService.HardwareVersion));
             bodyBuilder.AppendLine(string.Format("{0}: {1}", loader.GetString("FeedbackAppVersion"), DeviceService.AppVersion));

@@ -24,7 +24,7 @@ namespace VeldaVik.ViewModels
     /// </para>
     /// <code>
     /// &lt;Application.Resources&gt;
-    ///     &lt;vm:ViewModelLocator xmlns:vm="clr-namespace:ProjectGuide.Android"
+    ///     &lt;vm:ViewModelLocator xmlns:vm="clr-namespace:VeldaVik.ViewModels"
     ///                           x:Key="Locator" /&gt;
     /// &lt;/Application.Resources&gt;
     /// </code>

@@ -2,7 +2,7 @@ namespace VeldaVik.Common.Services.Interfaces
 {
     public interface IDeviceService
     {
-        string Manufracturer { get; }
+        string Manufacturer { get; }
         string Name { get; }
         string DeviceLocaleIdentifier { get; }
         string FirmwareVersion { get; }

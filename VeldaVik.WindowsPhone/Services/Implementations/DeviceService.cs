@@ -10,7 +10,7 @@ namespace VeldaVik.Services.Implementations
     {
         #region fields
 
-        public string Manufracturer { get; }
+        public string Manufacturer { get; }
         public string Name { get; }
         public string DeviceLocaleIdentifier { get; }
         public string FirmwareVersion { get; }
@@ -24,7 +24,7 @@ namespace VeldaVik.Services.Implementations
         public DeviceService()
         {
             var se = new EasClientDeviceInformation();
-            Manufracturer = se.SystemManufacturer;
+            Manufacturer = se.SystemManufacturer;
             Name = se.SystemProductName;
             DeviceLocaleIdentifier = CultureInfo.CurrentCulture.Name;
             FirmwareVersion = se.SystemFirmwareVersion;

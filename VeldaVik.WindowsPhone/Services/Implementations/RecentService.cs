@@ -28,10 +28,10 @@ namespace VeldaVik.Services.Implementations
             var list = await _storageService.GetObject<List<ChannelState>>(RecentChannelsKey);
             RecentChannels = list ?? new List<ChannelState>();
             ServiceLocator.Current.GetInstance<IBroadcastService>().ChannelStateChanged +=
-                RadioServiceOnChannelStateChanged;
+                BroadcastServiceOnChannelStateChanged;
         }
 
-	    private async void RadioServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
+	    private async void BroadcastServiceOnChannelStateChanged(object sender, ChannelPlayStateChangedArgs args)
 	    {
 		    if (args.State != ChannelPlayState.Start) return;
 
