@@ -158,8 +158,7 @@ namespace BackgroundAudioTask
 #if DEBUG
                         System.Diagnostics.Debug.WriteLine("{0}: Favorite Received", DateTime.Now);
 #endif
-                        string favoritesString = (string)data[key];
-                        FavoriteStreams = JsonConvert.DeserializeObject<List<MediaStream>>(favoritesString);
+                        FavoriteStreams = JsonConvert.DeserializeObject<List<MediaStream>>((string)data[key]);
                         break;
 
                     case "SetRecent":

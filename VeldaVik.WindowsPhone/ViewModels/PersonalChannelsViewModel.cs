@@ -65,16 +65,14 @@ namespace VeldaVik.ViewModels
             await base.Activated();
             if (SelectedGroup == null)
             {
-                var groups = await RadioService.GetGroups(ChannelGroupType.Personal);
-                PersonalGroups = groups;
+                PersonalGroups = await RadioService.GetGroups(ChannelGroupType.Personal);
                 SelectedGroup = PersonalGroups.FirstOrDefault();
             }
         }
 
         private async void UpdateChannels()
         {
-            var newChannels = await RadioService.GetGroupedChannels(SelectedGroup);
-            GroupedChannels = newChannels;
+            GroupedChannels = await RadioService.GetGroupedChannels(SelectedGroup);
         }
 
         private void GroupSelected(object selectedObject)

@@ -85,7 +85,7 @@ namespace VeldaVik.ViewModels
         private void UpdateRecentChannels()
         {
             if (RecentService.RecentChannels == null) return;
-            RecentChannels = new ObservableCollection<IChannel>(RecentService.RecentChannels.Select(q => (IChannel)Fabric.CreateChannelViewModel(q)));
+            RecentChannels = new ObservableCollection<IChannel>(RecentService.RecentChannels.Select(q => Fabric.CreateChannelViewModel(q)));
         }
     }
 }

@@ -91,7 +91,7 @@ namespace VeldaVik.ViewModels
                     return 0;
                 }
 
-                return Convert.ToInt32(TrackProgress * 1E+2 / TrackSecondsDuration);
+                return Convert.ToInt32(TrackProgress * 100 / TrackSecondsDuration);
             }
         }
 

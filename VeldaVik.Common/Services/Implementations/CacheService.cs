@@ -16,8 +16,7 @@ namespace VeldaVik.Common.Services.Implementations
 
         public async Task<T> GetObject<T>(string key)
         {
-            var item = await DataCache.GetFromCache<T>(key, StorageSerializer.JSON);
-            return item;
+            return await DataCache.GetFromCache<T>(key, StorageSerializer.JSON);
         }
 
         public async Task PutObject(string key, string objectData)

@@ -329,9 +329,7 @@ namespace VeldaVik.Services.Implementations
                 return;
             }
 
-            var track = await GetTrackOnAir(ActiveChannel);
-
-            ActiveTrack = track;
+            ActiveTrack = await GetTrackOnAir(ActiveChannel);
 
             TrackStateChanged(this, new TrackPlayStateChangedArgs(ActiveTrack, TrackPlayState.Play, ActiveChannel, ActiveTrack?.LeftDuration ?? 0));
 

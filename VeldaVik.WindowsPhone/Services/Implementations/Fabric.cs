@@ -128,8 +128,7 @@ namespace VeldaVik.Services.Implementations
         {
             try
             {
-                var mediaStream = Newtonsoft.Json.JsonConvert.DeserializeObject<MediaStream>(serializedData);
-                return mediaStream;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<MediaStream>(serializedData);
             }
             catch (Exception)
             {
