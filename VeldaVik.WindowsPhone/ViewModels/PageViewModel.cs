@@ -32,9 +32,6 @@ namespace VeldaVik.ViewModels
         protected PageViewModel(string pageId, IServiceLocator locator) : base(locator)
         {
             this.PageId = pageId;
-
-            this.ActiveTrack = this.BroadcastService.ActiveTrack;
-            this.ActiveChannel = this.BroadcastService.ActiveChannel;
         }
 
         private async void BackgroundAudioServiceOnStateChanged(ChannelPlayState channelPlayState)
