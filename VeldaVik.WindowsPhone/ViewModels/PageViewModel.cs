@@ -169,14 +169,6 @@ namespace VeldaVik.ViewModels
             return default(T);
         }
 
-        public override async Task LoadData()
-        {
-            await base.LoadData();
-
-            this.UpdateNextState();
-            this.UpdatePreviousPlayStates();
-        }
-
         public virtual async Task Activate(NavigationEventArgs navigationArgs)
         {
             this.Logger.Log(this, string.Format("{0} Activated", this.PageId));
@@ -193,9 +185,6 @@ namespace VeldaVik.ViewModels
             this.UpdateNextState();
             this.UpdatePreviousPlayStates();
             this.IsPlaying = this.BroadcastService.IsPlaying;
-
-            RaisePropertyChanged(() => this.IsActiveTrackExists);
-            RaisePropertyChanged(() => this.IsActiveChannelExists);
         }
 
         public virtual async Task Deactivate(NavigationEventArgs navigationArgs)
