@@ -84,7 +84,11 @@ namespace VeldaVik.ViewModels
 
         private async void UpdateChannels()
         {
-            GroupedChannels = await RadioService.GetGroupedChannels(SelectedGroup);
+            var group = SelectedGroup;
+            var groupedChannels = await RadioService.GetGroupedChannels(group);
+            if (group != SelectedGroup) return;
+
+            GroupedChannels = groupedChannels;
 
             var activeChannel = GroupedChannels?.SelectMany(q => q.Items).FirstOrDefault(q => q.Equals(BroadcastService.ActiveChannel));
             if (BroadcastService.ActiveChannel != null && BroadcastService.IsPlaying && activeChannel != null)

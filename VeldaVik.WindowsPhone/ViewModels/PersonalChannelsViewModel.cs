@@ -72,7 +72,11 @@ namespace VeldaVik.ViewModels
 
         private async void UpdateChannels()
         {
-            GroupedChannels = await RadioService.GetGroupedChannels(SelectedGroup);
+            var group = SelectedGroup;
+            var groupedChannels = await RadioService.GetGroupedChannels(group);
+            if (group != SelectedGroup) return;
+
+            GroupedChannels = groupedChannels;
         }
 
         private void GroupSelected(object selectedObject)

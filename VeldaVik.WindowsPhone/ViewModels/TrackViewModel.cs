@@ -292,7 +292,7 @@ namespace VeldaVik.ViewModels
         /// <returns>A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table. </returns>
         public override int GetHashCode()
         {
-            return TrackId.GetHashCode();
+            return TrackId?.GetHashCode() ?? 0;
         }
     }
 }

@@ -104,6 +104,22 @@ namespace VeldaVik.Tests
         }
 
         [Fact]
+        public void The_active_track_stays_the_active_channels_when_the_channel_before_it_answers_later()
+        {
+            UseSlowApi("/getTrackOnAir/5/");
+            Phone.Reset();
+            StartApp();
+            var broadcast = Get<IBroadcastService>();
+
+            Play(Rock);
+            Play(Jazz);
+            WaitUntil(() => broadcast.ActiveTrack != null);
+            WaitOutSlowAnswers();
+
+            Assert.DoesNotContain(broadcast.ActiveTrack.Title, RockPlaylist);
+        }
+
+        [Fact]
         public void A_search_of_fewer_than_three_letters_asks_with_an_empty_query()
         {
             var search = Get<IFabric>().CreateSearchViewModel(ChannelType.Professional);
@@ -148,6 +164,7 @@ namespace VeldaVik.Tests
                     track.TrackDisplayDuration, track.TrackDisplayProgress, track.TrackDisplayLeftDuration });
             Assert.Equal(new[] { "The Fjords - Cold Fire", "12:58", "5-1000" }, new[] { broadcast.Title, broadcast.WasPlayed, broadcast.TrackId });
             Assert.Equal(0, broadcast.TrackSecondsDuration);
+            Assert.Contains(track, new HashSet<ITrack> { broadcast, track });
         }
     }
 }

@@ -4,9 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Windows.Input;
 using PhoneHost;
+using VeldaVik.Common.Enums;
 using VeldaVik.Common.Extensions;
+using VeldaVik.Common.Services.Interfaces;
 using VeldaVik.Common.Utils;
 using VeldaVik.ViewModels;
 using Windows.ApplicationModel.Core;
@@ -26,11 +29,6 @@ namespace VeldaVik.Tests
     /// </summary>
     public class JobTests : PhoneTest
     {
-        static readonly string[] RockPlaylist =
-        {
-            "The Fjords - Northern Road", "Kari Lund - Stone and Salt", "Iron Birch - Harbour Lights", "The Fjords - Cold Fire"
-        };
-
         static MusicDisplayProperties Transport => SystemMediaTransportControls.GetForCurrentView().DisplayUpdater.MusicProperties;
 
         static object Shown => Ui(() => ((Window.Current.Content as Frame)?.Content as Page)?.DataContext);
@@ -68,6 +66,19 @@ namespace VeldaVik.Tests
             return Ui(() => main.Air.AirChannels.Cast<ChannelViewModel>().ToList());
         }
 
+        /// <summary>
+        /// Counts the broadcast service's track progress events in three seconds: each timer of a channel sends one a second.
+        /// </summary>
+        static int ProgressEventsInThreeSeconds()
+        {
+            var count = 0;
+            EventHandler<TrackPlayStateChangedArgs> counter = (sender, args) => count += args.State == TrackPlayState.ProgressChanged ? 1 : 0;
+            var broadcast = Get<IBroadcastService>();
+            Ui(() => { broadcast.TrackStateChanged += counter; return 0; });
+            Thread.Sleep(3000);
+            return Ui(() => { broadcast.TrackStateChanged -= counter; return count; });
+        }
+
         [Fact]
         public void Launch_opens_the_main_hub_on_professional_and_lists_the_air_group()
         {
@@ -81,6 +92,7 @@ namespace VeldaVik.Tests
         [Fact]
         public void Professional_groups_by_theme_or_genre_and_a_group_opens_its_channels()
         {
+            UseSlowApi("/ListChannels/channel/3/");
             var professional = Launch<MainViewModel>().Professional;
             WaitUntil(() => Ui(() => Names(professional.Groups)) == "Classics, Night, Drive");
 
@@ -92,18 +104,27 @@ namespace VeldaVik.Tests
             WaitUntil(() => Ui(() => Names(group.GroupedChannels)) == "Velda Rock, Rock Classics");
             Assert.Equal("professional", group.Title);
             Tap(group.GroupSelectedCommand, Ui(() => group.Groups[2]));
+            Tap(group.GroupSelectedCommand, Ui(() => group.Groups[1]));
+            WaitOutSlowAnswers();
+            Assert.Equal("Velda Rock, Rock Classics", Ui(() => Names(group.GroupedChannels)));
+            Tap(group.GroupSelectedCommand, Ui(() => group.Groups[2]));
             WaitUntil(() => Ui(() => Names(group.GroupedChannels)) == "Night Jazz, Smooth Jazz");
         }
 
         [Fact]
         public void Personal_lists_the_channels_of_the_first_style_then_of_another_one_picked()
         {
+            UseSlowApi("/ListChannels/personal/0/2/");
             var main = Launch<MainViewModel>();
             var personal = main.Personal;
             Ui(() => main.SelectedTabIndex = 4);
 
             WaitUntil(() => Ui(() => Names(personal.PersonalGroups) + " / " + Names(personal.GroupedChannels))
                             == "Indie, Lounge / Indie Garage, Indie Morning");
+            Tap(personal.GroupSelectedCommand, Ui(() => personal.PersonalGroups[1]));
+            Tap(personal.GroupSelectedCommand, Ui(() => personal.PersonalGroups[0]));
+            WaitOutSlowAnswers();
+            Assert.Equal("Indie Garage, Indie Morning", Ui(() => Names(personal.GroupedChannels)));
             Tap(personal.GroupSelectedCommand, Ui(() => personal.PersonalGroups[1]));
             WaitUntil(() => Ui(() => Names(personal.GroupedChannels)) == "Lounge Bar");
         }
@@ -156,6 +177,8 @@ namespace VeldaVik.Tests
             Tap(main.OpenActiveChannelCommand);
             var page = WaitFor<ChannelPageViewModel>();
             WaitUntil(() => Ui(() => page.Channel?.Title) == "Velda Rock");
+            WaitUntil(() => Ui(() => ((ChannelStateViewModel)page.Sections?[0])?.TrackOnAir) != null);
+            Assert.True(ProgressEventsInThreeSeconds() <= 4);
 
             Assert.True(Phone.PressBack());
             Tap(air[1].SelectedCommand);
@@ -235,6 +258,8 @@ namespace VeldaVik.Tests
 
             Tap(page.PlayPauseCommand);
             WaitForStream("5");
+            WaitUntil(() => Ui(() => page.ActiveTrack) != null);
+            Assert.True(ProgressEventsInThreeSeconds() <= 4);
             Tap(page.ToggleFavoriteCommand);
             Assert.Equal("Velda Rock", Ui(() => Names(main.FavoriteChannels.FavoriteChannels)));
             WaitUntil(() => Ui(() => page.IsPlaying));
@@ -248,6 +273,7 @@ namespace VeldaVik.Tests
         [Fact]
         public void Search_finds_channels_of_its_tabs_type_from_three_letters_and_opens_on_the_personal_tab_from_there()
         {
+            UseSlowApi("/SearchChannels/channel/20/jazz");
             Tap(Launch<MainViewModel>().OpenSearchCommand);
             var search = WaitFor<SearchPageViewModel>();
             var professional = search.Sections[0];
@@ -258,6 +284,10 @@ namespace VeldaVik.Tests
             Ui(() => search.SearchQuery = "jazz");
             WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels))
                             == "Channels found: 2: Night Jazz, Smooth Jazz");
+            Ui(() => search.SearchQuery = "jazzy");
+            Ui(() => search.SearchQuery = "rock");
+            WaitOutSlowAnswers();
+            Assert.Equal("Channels found: 2: Velda Rock, Rock Classics", Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels)));
             Ui(() => search.SearchQuery = "ja");
             WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels)) == "Channels found: 0: ");
             Ui(() => search.SelectedTabIndex = 2);

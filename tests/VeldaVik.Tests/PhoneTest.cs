@@ -2,10 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using CommonServiceLocator;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using RadioApi;
 using VeldaVik.Common.Enums;
 using VeldaVik.Common.Utils;
@@ -25,6 +29,11 @@ namespace VeldaVik.Tests
         protected static readonly ChannelState Rock = new ChannelState("Velda Rock", "5", null, ChannelType.Professional, null);
         protected static readonly ChannelState Jazz = new ChannelState("Night Jazz", "6", null, ChannelType.Professional, null);
         protected static readonly ChannelState Synth = new ChannelState("Synth Wave", "7", null, ChannelType.Professional, null);
+
+        protected static readonly string[] RockPlaylist =
+        {
+            "The Fjords - Northern Road", "Kari Lund - Stone and Salt", "Iron Birch - Harbour Lights", "The Fjords - Cold Fire"
+        };
 
         static readonly Lazy<WebApplication> SharedApi = new Lazy<WebApplication>(() => StartApi(RadioData));
 
@@ -66,6 +75,37 @@ namespace VeldaVik.Tests
         protected static WebApplication StartApi(string dataPath)
         {
             return RadioServer.Start("http://127.0.0.1:0", dataPath);
+        }
+
+        /// <summary>
+        /// Points the app at a server that passes each request on to RadioApi, those whose path holds the part a second late.
+        /// </summary>
+        protected static void UseSlowApi(string slowPath)
+        {
+            var api = SharedApi.Value.Urls.First();
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls("http://127.0.0.1:0");
+            var app = builder.Build();
+            var client = new HttpClient();
+            app.Run(async context =>
+            {
+                if (context.Request.Path.Value.Contains(slowPath))
+                {
+                    await Task.Delay(1000);
+                }
+                await context.Response.Body.WriteAsync(await client.GetByteArrayAsync(api + context.Request.Path + context.Request.QueryString));
+            });
+            app.Start();
+            UseApi(app.Urls.First());
+        }
+
+        /// <summary>
+        /// Waits until the answers that the slow server held back have come and been taken in.
+        /// </summary>
+        protected static void WaitOutSlowAnswers()
+        {
+            Thread.Sleep(1500);
         }
 
         protected static T Get<T>()

@@ -279,7 +279,7 @@ namespace VeldaVik.Services.Implementations
 
         public async void SubscribeToChannelUpdates(IChannel channel)
         {
-            if (ActiveChannel == channel)
+            if (Equals(ActiveChannel, channel))
             {
                 return;
             }
@@ -329,13 +329,21 @@ namespace VeldaVik.Services.Implementations
                 return;
             }
 
-            ActiveTrack = await GetTrackOnAir(ActiveChannel);
+            var channel = ActiveChannel;
+            var track = await GetTrackOnAir(channel);
+            if (channel != ActiveChannel)
+            {
+                return;
+            }
+
+            ActiveTrack = track;
 
             TrackStateChanged(this, new TrackPlayStateChangedArgs(ActiveTrack, TrackPlayState.Play, ActiveChannel, ActiveTrack?.LeftDuration ?? 0));
 
-            if (_subscribedTimer != null && _subscribedTimer.Channel == ActiveChannel)
+            if (_subscribedTimer != null && ActiveChannel.Equals(_subscribedTimer.Channel))
             {
-                _subscribedTimer.TrackStateChanged -= TrackStateChanged;
+                _subscribedTimer.TrackStateChanged -= TrackTimerOnTrackStateChanged;
+                _subscribedTimer.TrackProgressChanged -= TrackTimerOnTrackStateChanged;
             }
 
             if (_activeTimer != null)
