@@ -277,19 +277,19 @@ namespace VeldaVik.Tests
             Tap(Launch<MainViewModel>().OpenSearchCommand);
             var search = WaitFor<SearchPageViewModel>();
             var professional = search.Sections[0];
+            Func<string> found = () => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels));
             Assert.Equal(new[] { "professional", "personal", "all" }, search.Sections.Select(s => s.Title));
             Assert.Equal(0, Ui(() => search.SelectedTabIndex));
 
             WaitUntil(() => Ui(() => professional.FoundChannels) != null);
             Ui(() => search.SearchQuery = "jazz");
-            WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels))
-                            == "Channels found: 2: Night Jazz, Smooth Jazz");
+            WaitUntil(() => found() == "Channels found: 2: Night Jazz, Smooth Jazz");
             Ui(() => search.SearchQuery = "jazzy");
             Ui(() => search.SearchQuery = "rock");
             WaitOutSlowAnswers();
-            Assert.Equal("Channels found: 2: Velda Rock, Rock Classics", Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels)));
+            Assert.Equal("Channels found: 2: Velda Rock, Rock Classics", found());
             Ui(() => search.SearchQuery = "ja");
-            WaitUntil(() => Ui(() => professional.FoundChannels + ": " + Names(professional.SearchResultChannels)) == "Channels found: 0: ");
+            WaitUntil(() => found() == "Channels found: 0: ");
             Ui(() => search.SelectedTabIndex = 2);
             WaitUntil(() => Ui(() => search.Sections[2].FoundChannels) != null);
             Ui(() => search.SearchQuery = "indie");

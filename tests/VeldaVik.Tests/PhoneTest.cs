@@ -35,6 +35,11 @@ namespace VeldaVik.Tests
             "The Fjords - Northern Road", "Kari Lund - Stone and Salt", "Iron Birch - Harbour Lights", "The Fjords - Cold Fire"
         };
 
+        /// <summary>
+        /// How late the slow server answers the requests that it holds back.
+        /// </summary>
+        const int SlowAnswerMilliseconds = 1000;
+
         static readonly Lazy<WebApplication> SharedApi = new Lazy<WebApplication>(() => StartApi(RadioData));
 
         protected static string RadioData => Path.Combine(AppContext.BaseDirectory, "radio.json");
@@ -92,7 +97,7 @@ namespace VeldaVik.Tests
             {
                 if (context.Request.Path.Value.Contains(slowPath))
                 {
-                    await Task.Delay(1000);
+                    await Task.Delay(SlowAnswerMilliseconds);
                 }
                 await context.Response.Body.WriteAsync(await client.GetByteArrayAsync(api + context.Request.Path + context.Request.QueryString));
             });
@@ -105,7 +110,7 @@ namespace VeldaVik.Tests
         /// </summary>
         protected static void WaitOutSlowAnswers()
         {
-            Thread.Sleep(1500);
+            Thread.Sleep(SlowAnswerMilliseconds + 500);
         }
 
         protected static T Get<T>()
